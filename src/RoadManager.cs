@@ -280,7 +280,7 @@ public class RoadManager : MonoBehaviour
             pistaInstance.transform.SetParent(pistasParent);
 
             // Pooled pieces come back with the flags from their last use, so spawn points are
-            // cleared before obstacles are placed.
+            // cleared before obstacles and coins are placed.
             for (int k = 0; k < pistaInstance.GetComponent<RoadData>().spawns.transform.childCount; k++)
             {
                 pistaInstance.GetComponent<RoadData>().spawns.transform.GetChild(k).GetComponent<SpawnInfo>().used = false;
@@ -288,7 +288,7 @@ public class RoadManager : MonoBehaviour
 
             for (int k = 0; k < pistaInstance.GetComponent<RoadData>().coinSpawns.transform.childCount; k++)
             {
-                pistaInstance.GetComponent<RoadData>().coinSpawns.transform.GetChild(k).GetComponent<SpawnInfo>().used = false;
+                pistaInstance.GetComponent<RoadData>().coinSpawns.transform.GetChild(k).GetComponent<SpawnInfo>().monedaUsed = false;
             }
 
             // Tags the piece at index amount / 2 - 1; with amount 6 that is the third piece. An

@@ -1,0 +1,7 @@
+public class DailyRewardController : RewardTimer
+{
+    public float minRewardValue;
+    public float maxRewardValue;
+
+    protected override string NextRewardKey => "NextDailyReward";
+}

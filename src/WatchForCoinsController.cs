@@ -1,0 +1,4 @@
+public class WatchForCoinsController : RewardTimer
+{
+    protected override string NextRewardKey => "NextWatchForCoins";
+}

@@ -1,0 +1,3 @@
+// Stands in for the Unity namespaces that src/ names in `using` and takes nothing from.
+namespace UnityEngine.Networking { }
+namespace UnityEngineInternal { }
