@@ -43,12 +43,13 @@ public static class Scene0
         return text;
     }
 
-    static GameObject Road(string name, string groundTag)
+    static GameObject Road(string name, float groundWidth)
     {
         var road = Make(name);
         Box(road, new Vector3(12, 4, 37.4f), true).center = new Vector3(0, 2, 0);
         var data = road.AddComponent<RoadData>();
-        Box(Make("Ground", road.transform), new Vector3(12, 1, 37.4f), false, groundTag).center = new Vector3(0, -0.5f, 0);
+        Box(Make("Ground", road.transform), new Vector3(groundWidth, 1, 37.4f), false, "Normal").center = new Vector3(0, -0.5f, 0);
+        Box(Make("Water", road.transform), new Vector3(12, 1, 37.4f), false, "Water").center = new Vector3(0, -2.5f, 0);
         data.spawns = Make("Spawns", road.transform);
         foreach (float z in new[] { -8f, 8f })
         {
@@ -163,9 +164,9 @@ public static class Scene0
         roads.minRoads = 5;
         roads.maxRoads = 10;
         roads.currentPlane = new[] { "Land", "Bridge", "Desert" };
-        roads.LandRoads = new[] { Road("LandRoad", "Normal") };
-        roads.BridgeRoads = new[] { Road("BridgeRoad", "Bridge") };
-        roads.DesertRoads = new[] { Road("DesertRoad", "Normal") };
+        roads.LandRoads = new[] { Road("LandRoad", 12) };
+        roads.BridgeRoads = new[] { Road("BridgeRoad", 4) };
+        roads.DesertRoads = new[] { Road("DesertRoad", 12) };
 
         var rock = Make("Rock");
         Box(rock, new Vector3(2, 1, 1), false, "Obstacle");

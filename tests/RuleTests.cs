@@ -53,17 +53,19 @@ public class RuleTests : SceneTest
     }
 
     [Theory]
-    [InlineData("Land", true)]
-    [InlineData("Bridge", false)]
-    public void TheStyleChangesAfterTheLimitAndObstaclesStandOnlyOnNormalGround(string style, bool obstacles)
+    [InlineData("Land", 6)]
+    [InlineData("Bridge", 2)]
+    public void TheStyleChangesAfterTheLimitAndObstaclesStandOnlyOnNormalGround(string style, int standing)
     {
         ClearObstacles();
         Roads.currentPlane = new[] { style };
         Roads.roadLimit = 0;
+        Roads.minObstacles = Roads.maxObstacles = 6;
         Roads.SpawnPistas(1, false);
         Assert.Equal(style, Roads.currentPlanePlaying);
         Assert.StartsWith(style + "Road", Roads.pistaInstance.name);
-        Assert.Equal(obstacles, Active(Roads.obstaclesParent).Any());
+        Assert.Equal(standing, Active(Roads.obstaclesParent).Length);
+        Assert.All(Active(Roads.obstaclesParent), obstacle => Assert.Equal(0.5f, obstacle.transform.position.y, 3));
     }
 
     [Fact]

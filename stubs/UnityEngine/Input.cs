@@ -5,7 +5,7 @@ namespace UnityEngine
 {
     public enum KeyCode { None, F }
 
-    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+    public enum TouchPhase { Began, Moved }
 
     public struct Touch
     {

@@ -72,7 +72,6 @@ namespace UnityEngine
     public struct Color
     {
         public float r, g, b, a;
-        public Color(float r, float g, float b, float a = 1) { this.r = r; this.g = g; this.b = b; this.a = a; }
     }
 
     public static class Mathf
@@ -84,8 +83,7 @@ namespace UnityEngine
 
     public static class Random
     {
-        static System.Random generator = new System.Random();
-        public static void InitState(int seed) { generator = new System.Random(seed); }
+        static readonly System.Random generator = new System.Random();
         public static float value => (float)generator.NextDouble();
         public static int Range(int min, int max) => max > min ? generator.Next(min, max) : min;
         public static float Range(float min, float max) => min + (max - min) * (float)(generator.Next((1 << 24) + 1) / (double)(1 << 24));

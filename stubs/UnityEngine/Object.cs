@@ -100,9 +100,6 @@ namespace UnityEngine
         public string tag = "Untagged";
         public bool activeSelf = true;
         public Transform transform;
-        public GameObject gameObject => this;
-
-        public GameObject() : this("New Game Object") { }
 
         public GameObject(string name)
         {

@@ -34,8 +34,7 @@ namespace UnityEngine
         internal Vector3 max => transform.position + center + size / 2;
     }
 
-    [Flags]
-    public enum RigidbodyConstraints { None = 0, FreezePositionX = 2, FreezePositionY = 4, FreezePositionZ = 8, FreezeRotationX = 16, FreezeRotationY = 32, FreezeRotationZ = 64, FreezePosition = 14, FreezeRotation = 112, FreezeAll = 126 }
+    public enum RigidbodyConstraints { None, FreezeAll }
 
     public class Rigidbody : Component
     {
