@@ -38,7 +38,7 @@ public class JobTests : SceneTest
     }
 
     [Fact]
-    public void DrivingRampsSpeedScoreCameraAndPitchAndMouseSteers()
+    public void DrivingRampsSpeedScoreCameraAndPitchAndMouseAndTouchSteer()
     {
         Run("click start", "run 2");
         Assert.InRange(Car.currentSpeed, 10, 10.5);
@@ -47,7 +47,10 @@ public class JobTests : SceneTest
         Assert.Equal(Car.transform.position.z - 10, Camera.FindObjectOfType<PlayerFollow>().transform.position.z, 3);
         Assert.Equal(Mathf.Lerp(0.8f, 1.6f, Car.currentSpeed / Car.maxSpeed), VehicleManager.instance.engineSound.pitch, 3);
         Run("mouse 1", "run 0.5");
-        Assert.True(Car.transform.position.x > 0.1f);
+        float turned = Car.transform.forward.x;
+        Assert.True(turned > 0.1f);
+        Run("mouse 0", "touch 20", "run 0.5");
+        Assert.True(Car.transform.forward.x > turned + 0.1f);
     }
 
     [Fact]

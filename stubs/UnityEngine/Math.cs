@@ -1,4 +1,4 @@
-// Stands in for Unity's Vector3, Vector2, Quaternion, Rect, Color, Mathf, Random and Time.
+// Stands in for Unity's Vector3, Vector2, Quaternion, Rect, Mathf, Random and Time.
 using System;
 
 namespace UnityEngine
@@ -67,11 +67,6 @@ namespace UnityEngine
     {
         public float x, y, width, height;
         public Rect(float x, float y, float width, float height) { this.x = x; this.y = y; this.width = width; this.height = height; }
-    }
-
-    public struct Color
-    {
-        public float r, g, b, a;
     }
 
     public static class Mathf

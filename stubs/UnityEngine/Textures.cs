@@ -1,5 +1,5 @@
-// Stands in for Unity's Camera, RenderTexture, Texture2D and ScreenCapture. With no renderer a
-// camera fills its target with its background colour; JPEGs are written through ImageSharp.
+// Stands in for Unity's Camera, RenderTexture, Texture2D and ScreenCapture. With no renderer every
+// picture stays blank; JPEGs are written through ImageSharp.
 using System;
 using System.IO;
 using SixLabors.ImageSharp;
@@ -58,20 +58,9 @@ namespace UnityEngine
     public class Camera : Behaviour
     {
         public RenderTexture targetTexture;
-        public Color backgroundColor;
         public RenderTexture activeTexture => targetTexture;
 
-        public void Render()
-        {
-            var fill = new Rgb24((byte)(backgroundColor.r * 255), (byte)(backgroundColor.g * 255), (byte)(backgroundColor.b * 255));
-            for (int y = 0; targetTexture != null && y < targetTexture.height; y++)
-            {
-                for (int x = 0; x < targetTexture.width; x++)
-                {
-                    targetTexture.pixels[x, y] = fill;
-                }
-            }
-        }
+        public void Render() { }
     }
 
     public static class ScreenCapture
