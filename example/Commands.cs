@@ -53,17 +53,17 @@ public static class Commands
                 Engine.Frame(Step);
                 break;
             case "mouse":
-                Input.mouseX = float.Parse(argument, System.Globalization.CultureInfo.InvariantCulture);
+                Input.mouseX = Number(argument);
                 break;
             case "touch":
                 Input.touches.Clear();
-                Input.touches.Add(new Touch { phase = TouchPhase.Moved, deltaPosition = new Vector2(float.Parse(argument, System.Globalization.CultureInfo.InvariantCulture), 0) });
+                Input.touches.Add(new Touch { phase = TouchPhase.Moved, deltaPosition = new Vector2(Number(argument), 0) });
                 break;
             case "release":
                 Input.touches.Clear();
                 break;
             case "run":
-                for (int i = Mathf.RoundToInt(float.Parse(argument, System.Globalization.CultureInfo.InvariantCulture) / Step); i > 0 && !Application.quit; i--)
+                for (int i = Mathf.RoundToInt(Number(argument) / Step); i > 0 && !Application.quit; i--)
                 {
                     Engine.Frame(Step);
                 }
@@ -116,6 +116,11 @@ public static class Commands
         RoadManager roads = RoadManager.instance;
         Console.WriteLine("road pieces: " + Active(roads.pistasParent) + ", obstacles: " + Active(roads.obstaclesParent) + ", coins: " + Active(roads.coinsParent));
         Console.WriteLine("sounds: " + string.Join(", ", sounds));
+    }
+
+    static float Number(string text)
+    {
+        return float.Parse(text, System.Globalization.CultureInfo.InvariantCulture);
     }
 
     static IEnumerable<Transform> Children(Transform parent)

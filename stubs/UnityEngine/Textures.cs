@@ -7,7 +7,7 @@ using SixLabors.ImageSharp.PixelFormats;
 
 namespace UnityEngine
 {
-    public enum TextureFormat { RGB24, RGBA32 }
+    public enum TextureFormat { RGB24 }
 
     public class Texture : Object
     {
@@ -28,7 +28,7 @@ namespace UnityEngine
 
     public class Texture2D : Texture
     {
-        public Texture2D(int width, int height, TextureFormat format = TextureFormat.RGBA32, bool mipChain = true)
+        public Texture2D(int width, int height, TextureFormat format = TextureFormat.RGB24, bool mipChain = true)
         {
             pixels = new Image<Rgb24>(width, height);
         }
@@ -47,10 +47,10 @@ namespace UnityEngine
 
         public void Apply() { }
 
-        public byte[] EncodeToJPG(int quality = 75)
+        public byte[] EncodeToJPG()
         {
             var stream = new MemoryStream();
-            pixels.SaveAsJpeg(stream, new SixLabors.ImageSharp.Formats.Jpeg.JpegEncoder { Quality = quality });
+            pixels.SaveAsJpeg(stream);
             return stream.ToArray();
         }
     }
