@@ -159,9 +159,7 @@ public class PlayerController : MonoBehaviour {
             {
                 touchMagnitude += Time.deltaTime;
             }
-            // Adds the car's world x position to the drag delta, so the turn amount depends on
-            // where the car is on the road.
-            touchX = transform.position.x + Input.GetTouch(0).deltaPosition.x;
+            touchX = Input.GetTouch(0).deltaPosition.x;
             transform.Rotate(new Vector3(0, touchX, 0) * Time.deltaTime * rotSpeed);
         }
         else

@@ -199,13 +199,15 @@ public class RoadManager : MonoBehaviour
     public void AddToPool(GameObject instance, bool active, Queue<GameObject> queue)
     {
         instance.SetActive(active);
-        queue.Enqueue(instance);
+        if (!queue.Contains(instance))
+        {
+            queue.Enqueue(instance);
+        }
     }
 
     /// <summary>
-    /// Round-robin: the queue never shrinks, and an object handed out stays queued. Calling
-    /// AddToPool on it again adds a second entry for the same object. Dequeue throws
-    /// InvalidOperationException on an empty queue.
+    /// Round-robin: the queue never shrinks, and an object handed out stays queued, so AddToPool
+    /// only disables it. Dequeue throws InvalidOperationException on an empty queue.
     /// </summary>
     public GameObject GetFromPool(Queue<GameObject> queue)
     {
@@ -304,20 +306,22 @@ public class RoadManager : MonoBehaviour
                 if (i > 0)
                 {
                     int j = 0;
+                    int usedSpawns = 0;
                     // Upper bounds are exclusive here too: minObstacles 1, maxObstacles 4 gives 1
                     // to 3.
                     cantidadObstacles = Random.Range(minObstacles, maxObstacles);
                     cantidadMonedas = Random.Range(minMonedas, maxMonedas);
 
                     // j advances only when the downward ray hits something, whether the obstacle
-                    // is kept or returned.
-                    while (j < cantidadObstacles)
+                    // is kept or returned; the loop also ends once every spawn point is used.
+                    while (j < cantidadObstacles && usedSpawns < pistaInstance.GetComponent<RoadData>().spawns.transform.childCount)
                     {
                         GameObject spawn = pistaInstance.GetComponent<RoadData>().spawns.transform.GetChild(Random.Range(0, pistaInstance.GetComponent<RoadData>().spawns.transform.childCount)).gameObject;
 
                         if (spawn.GetComponent<SpawnInfo>().used == false)
                         {
                             spawn.GetComponent<SpawnInfo>().used = true;
+                            usedSpawns++;
 
                             GameObject instance = GetFromPool(avaliableObstacles);
                             // Starting 5 units up and casting 12 down finds surfaces from 5 above
@@ -351,16 +355,18 @@ public class RoadManager : MonoBehaviour
             else
             {
                 int j = 0;
+                int usedSpawns = 0;
                 cantidadObstacles = Random.Range(minObstacles, maxObstacles);
                 cantidadMonedas = Random.Range(minMonedas, maxMonedas);
 
-                while (j < cantidadObstacles)
+                while (j < cantidadObstacles && usedSpawns < pistaInstance.GetComponent<RoadData>().spawns.transform.childCount)
                 {
                     GameObject spawn = pistaInstance.GetComponent<RoadData>().spawns.transform.GetChild(Random.Range(0, pistaInstance.GetComponent<RoadData>().spawns.transform.childCount)).gameObject;
 
                     if (spawn.GetComponent<SpawnInfo>().used == false)
                     {
                         spawn.GetComponent<SpawnInfo>().used = true;
+                        usedSpawns++;
 
                         GameObject instance = GetFromPool(avaliableObstacles);
                         instance.transform.position = spawn.transform.position + Vector3.up * 5;
@@ -456,6 +462,7 @@ public class RoadManager : MonoBehaviour
             {
                 Destroy(wheelSkidMarks[i]);
             }
+            wheelSkidMarks.Clear();
         }
 
         // Destroy takes effect at the end of the frame, so childCount stays fixed and GetChild(i)

@@ -76,6 +76,8 @@ public class ScreenshotSharer : MonoBehaviour
             byte[] screen2JPG = screenTaken.EncodeToJPG();
 
             File.WriteAllBytes(_outputPah, screen2JPG);
+
+            Destroy(screenTaken);
         }
 
     }
@@ -127,7 +129,7 @@ public class ScreenshotSharer : MonoBehaviour
         // Every capture is appended, so the list keeps growing until cleared.
         gif.Add(capturedScreenshot);
 
-        RenderTexture.active = null;
+        RenderTexture.active = currentRT;
 
         crashedIMG.texture = capturedScreenshot;
 

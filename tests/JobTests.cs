@@ -51,6 +51,9 @@ public class JobTests : SceneTest
         Assert.True(turned > 0.1f);
         Run("mouse 0", "touch 20", "run 0.5");
         Assert.True(Car.transform.forward.x > turned + 0.1f);
+        turned = Car.transform.forward.x;
+        Run("touch 0", "run 0.5");
+        Assert.Equal(turned, Car.transform.forward.x, 3);
     }
 
     [Fact]

@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Threading.Tasks;
 using UnityEngine;
 using Xunit;
 
@@ -66,6 +67,19 @@ public class RuleTests : SceneTest
         Assert.StartsWith(style + "Road", Roads.pistaInstance.name);
         Assert.Equal(standing, Active(Roads.obstaclesParent).Length);
         Assert.All(Active(Roads.obstaclesParent), obstacle => Assert.Equal(0.5f, obstacle.transform.position.y, 3));
+    }
+
+    [Theory]
+    [InlineData(true, 6)]
+    [InlineData(false, 12)]
+    public void ObstaclesStopWhenEverySpawnIsUsed(bool started, int standing)
+    {
+        ClearObstacles();
+        Roads.currentPlanePlaying = "Land";
+        Roads.roadLimit = 1000;
+        Roads.minObstacles = Roads.maxObstacles = 8;
+        Assert.True(Task.Run(() => Roads.SpawnPistas(2, started)).Wait(5000));
+        Assert.Equal(standing, Active(Roads.obstaclesParent).Length);
     }
 
     [Fact]
