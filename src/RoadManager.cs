@@ -73,7 +73,7 @@ public class RoadManager : MonoBehaviour
 
     Vector3 firstRoadSpawnPosition;
     Vector3 firstPlayerPos;
-    Quaternion firsPlayerRot;
+    Quaternion firstPlayerRot;
 
     private void Awake()
     {
@@ -82,7 +82,7 @@ public class RoadManager : MonoBehaviour
 
         player = GameObject.FindGameObjectWithTag("Player");
         firstPlayerPos = player.transform.position;
-        firsPlayerRot = player.transform.rotation;
+        firstPlayerRot = player.transform.rotation;
         firstRoadSpawnPosition = pistaInstance.transform.position;
     }
 
@@ -425,7 +425,7 @@ public class RoadManager : MonoBehaviour
         distanciaPistas = 37.4f;
 
         player.transform.position = firstPlayerPos;
-        player.transform.rotation = firsPlayerRot;
+        player.transform.rotation = firstPlayerRot;
 
         PlayerController.instance.currentSpeed = 0;
         PlayerController.playerCrashed = false;

@@ -9,7 +9,7 @@ using UnityEngineInternal;
 public class ScreenshotSharer : MonoBehaviour
 {
 
-    private string _outputPah;
+    private string _outputPath;
 
     [Space]
 
@@ -52,7 +52,7 @@ public class ScreenshotSharer : MonoBehaviour
     void Start()
     {
         // JPG captures and the gif encoder all write this one path, each overwriting the last.
-        _outputPah = Application.persistentDataPath +"/"+ gifName;
+        _outputPath = Application.persistentDataPath +"/"+ gifName;
 
         gifMaked = false;
 
@@ -62,7 +62,7 @@ public class ScreenshotSharer : MonoBehaviour
 
         gifPeriod = 100;
 
-        Debug.Log(_outputPah);
+        Debug.Log(_outputPath);
     }
 
     // Update is called once per frame
@@ -75,7 +75,7 @@ public class ScreenshotSharer : MonoBehaviour
 
             byte[] screen2JPG = screenTaken.EncodeToJPG();
 
-            File.WriteAllBytes(_outputPah, screen2JPG);
+            File.WriteAllBytes(_outputPath, screen2JPG);
 
             Destroy(screenTaken);
         }
@@ -135,7 +135,7 @@ public class ScreenshotSharer : MonoBehaviour
 
 
         byte[] bytes = capturedScreenshot.EncodeToJPG();
-        File.WriteAllBytes(_outputPah, bytes);
+        File.WriteAllBytes(_outputPath, bytes);
 
     }
 
@@ -148,7 +148,7 @@ public class ScreenshotSharer : MonoBehaviour
 
     void MakeTheGif()
     {
-        AnimatedGifEncoder e = new AnimatedGifEncoder(_outputPah);
+        AnimatedGifEncoder e = new AnimatedGifEncoder(_outputPath);
         e.SetDelay(100);
 
         for (int i = 0; i < finalGif.Count; i++)
@@ -172,8 +172,8 @@ public class ScreenshotSharer : MonoBehaviour
 
         screenshotbody = "CRASHY ROAD CRASHED! SCORED " + GameManager.instance.score.ToString("F0") + " #CrashyRoad";
 
-        // Shares whatever file was last written to _outputPah, with the current score in the text.
-        NativeShare.Share(screenshotbody, _outputPah, screenshotsubject, imagebody, "image/jpg", true, screenshotchooserText);
+        // Shares whatever file was last written to _outputPath, with the current score in the text.
+        NativeShare.Share(screenshotbody, _outputPath, screenshotsubject, imagebody, "image/jpg", true, screenshotchooserText);
     }
 
     private IEnumerator delayedShare(string screenShotPath,string text)
