@@ -125,7 +125,6 @@ public class RoadManager : MonoBehaviour
 
     void SetRoads()
     {
-        var prevPlaneName = currentPlanePlaying;
         string plane = currentPlane[Random.Range(0, currentPlane.Length)];
         roadLimit = Random.Range(minRoads, maxRoads);
 

@@ -8,7 +8,6 @@ public class SoundController : MonoBehaviour
     public class Sonidos
     {
         public AudioClip effect;
-        public Sonidos() { }
     }
 
     public Sonidos crash;
