@@ -110,7 +110,7 @@ public class ScreenshotSharer : MonoBehaviour
         return capturedScreenshot;
     }
 
-    IEnumerator MakePNG()
+    IEnumerator MakeJPG()
     {
 
         yield return frameEndWait;
@@ -143,7 +143,7 @@ public class ScreenshotSharer : MonoBehaviour
     {
         yield return new WaitForSeconds(0.01f);
 
-        StartCoroutine(MakePNG());
+        StartCoroutine(MakeJPG());
     }
 
     void MakeTheGif()
