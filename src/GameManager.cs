@@ -264,17 +264,17 @@ public class GameManager : MonoBehaviour
 
     IEnumerator SetRewardAmount(float duration, float totalAmount, float monedaSpeed)
     {
-        float initialAmount = 0;
+        float shownAmount = 0;
         float elapsed = 0f;
 
         while(elapsed < duration)
         {
             // Eases toward the total by monedaSpeed * deltaTime each frame, about 5% at 60 fps, so
             // the shown number may stay below the total; the full amount is added afterwards.
-            initialAmount = Mathf.Lerp(initialAmount, totalAmount, monedaSpeed * Time.deltaTime);
+            shownAmount = Mathf.Lerp(shownAmount, totalAmount, monedaSpeed * Time.deltaTime);
             // Child 2 of rewardUI holds the amount text; child 1 is shown when counting ends, and
             // HideRewardUI hides children 0 and 1.
-            rewardUI.transform.GetChild(2).GetComponent<Text>().text = initialAmount.ToString("F0");
+            rewardUI.transform.GetChild(2).GetComponent<Text>().text = shownAmount.ToString("F0");
             elapsed += Time.deltaTime;
             yield return null;
         }
